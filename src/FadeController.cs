@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FadeController : MonoBehaviour {
+
+	public float value;
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour; adding this component does nothing.
+/// </summary>
+public class MouseLook : MonoBehaviour {
+}
