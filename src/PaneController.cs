@@ -8,7 +8,7 @@ using System.Collections;
 /// </summary>
 public class PaneController : MonoBehaviour
 {
-	public enum Mode {None, Download, Downloading, Play};
+	public enum Mode {None, Download, Downloading, Play, Timed};
 	public delegate void ModeChangedDelegate(Mode newMode);
 
 	public GameObject 			_DownloadPane;
@@ -36,7 +36,7 @@ public class PaneController : MonoBehaviour
 		_coroutine = StartCoroutine(ChangeMode(newMode));
 
         GameObject menu = GameObject.Find("Menu");
-        menu.GetComponent<MenuItemController>().SetState(transform.parent.gameObject, newMode == Mode.None ? AnimateItem.State.Hide : AnimateItem.State.Pop);
+        menu.GetComponent<MenuItemController>().SetState(transform.parent.gameObject, newMode == Mode.None ? AnimateItem.State.Normal : AnimateItem.State.Focus);
 	}
 
 	private void ShowHidePane(Mode newMode)
