@@ -1,20 +1,42 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
 // The engine is one per process, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts a fresh engine run with the example's scenes and its own data folder.</summary>
+/// <summary>
+/// Each test starts a fresh engine run with the example's scenes and its own data folder. Every request goes
+/// to the content server stand-in on loopback (a megabyte a second), which serves ServerFolder, emptied per test.
+/// </summary>
 public abstract class EngineTest : IDisposable
 {
+	protected static readonly string ServerFolder = Path.Combine(Path.GetTempPath(), "vrtour-server-" + Guid.NewGuid().ToString("N"));
+	static readonly ContentServer sServer = StartServer();
+
+	static ContentServer StartServer()
+	{
+		ContentServer server = new ContentServer(ServerFolder, 0, 1000000);
+		server.Start();
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + server.Port);
+		return server;
+	}
+
 	protected readonly string _dataPath = Path.Combine(Path.GetTempPath(), "vrtour-test-" + Guid.NewGuid().ToString("N"));
 
 	protected EngineTest()
 	{
 		Host.Reset();
 		Scenes.Register();
+		if (Directory.Exists(ServerFolder))
+		{
+			Directory.Delete(ServerFolder, true);
+		}
+		Directory.CreateDirectory(ServerFolder);
 		Directory.CreateDirectory(_dataPath);
 		Application.persistentDataPath = _dataPath;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -26,9 +48,26 @@ public abstract class EngineTest : IDisposable
 		Directory.Delete(_dataPath, true);
 	}
 
+	/// <summary>Puts a world's manifest and files on the content server: each file is that many zero bytes.</summary>
+	protected static void ServeWorld(string world, params (string name, int size)[] files)
+	{
+		string folder = Path.Combine(ServerFolder, "v1", world);
+		Directory.CreateDirectory(folder);
+		string manifest = "";
+		foreach ((string name, int size) in files)
+		{
+			File.WriteAllBytes(Path.Combine(folder, name), new byte[size]);
+			manifest += name + "\t" + size + "\n";
+		}
+		File.WriteAllText(Path.Combine(folder, "manifest.st"), manifest);
+	}
+
 	protected static bool Logged(string text)
 	{
-		return Host.Log.Exists(line => line.Contains(text));
+		lock (Host.Log)
+		{
+			return Host.Log.Exists(line => line.Contains(text));
+		}
 	}
 
 	/// <summary>Turns the camera to the object and taps, as the user does.</summary>

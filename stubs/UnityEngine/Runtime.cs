@@ -118,7 +118,10 @@ namespace UnityEngine
 			if (logger.logEnabled)
 			{
 				string line = kind + message;
-				Host.Log.Add(line);
+				lock (Host.Log)
+				{
+					Host.Log.Add(line);
+				}
 				Console.WriteLine(line);
 			}
 		}
