@@ -171,7 +171,6 @@ public class EffectsTests : EngineTest
 	[Fact]
 	public void LinksFindTheirViewsAndDrawLinesToThemButView0()
 	{
-		Gizmos.lines.Clear();
 		Child(null, "View0", Vector3.zero);
 		GameObject view1 = Child(null, "View1", Vector3.forward);
 		Child(null, "View2", Vector3.up);

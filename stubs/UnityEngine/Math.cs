@@ -134,7 +134,12 @@ namespace UnityEngine
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;
+			// Where the up vector lies along the view, the world's up (or forward) stands in for it.
 			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			if (r.magnitude < 1e-5f)
+			{
+				r = Vector3.Cross(Vector3.up, f).normalized;
+			}
 			if (r.magnitude < 1e-5f)
 			{
 				r = Vector3.Cross(Vector3.forward, f).normalized;
