@@ -203,12 +203,10 @@ public class Navigation : MonoBehaviour
 		int bytesRead;
 		while ((bytesRead = fs.Read(buffer, 0, BufSize)) > 0)
 		{
-			// Reads buffer[i+1] on every step, so a chunk with an odd byte count reaches the stale
-			// byte after the data.
 			for (int i = 0; i < bytesRead; i+=2)
 			{
 				crcH ^= buffer[i+0];
-				crcL ^= buffer[i+1];
+				crcL ^= (byte)(i+1 < bytesRead ? buffer[i+1] : 0);
 			}
 		}
 		fs.Close();

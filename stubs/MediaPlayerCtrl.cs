@@ -35,6 +35,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 
 	string _file;
 	bool _playRequested;
+	int _playFrame;
 	MEDIAPLAYER_STATE _state = MEDIAPLAYER_STATE.NOT_READY;
 
 	public void Load(string path)
@@ -46,6 +47,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 	public void Play()
 	{
 		_playRequested = true;
+		_playFrame = Host.frameCount;
 	}
 
 	public void Stop()
@@ -72,7 +74,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 
 	void Update()
 	{
-		if (!_playRequested || _file == null)
+		if (!_playRequested || _file == null || _playFrame == Host.frameCount)
 		{
 			return;
 		}
