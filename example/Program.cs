@@ -162,7 +162,10 @@ public static class Scenes
 		GameObject marker = Child(link, "Marker", position);
 		marker.AddComponent<SphereCollider>();
 		marker.AddComponent<MeshRenderer>();
-		Child(marker.transform, "Ring", Vector3.zero).AddComponent<MeshRenderer>();
+		GameObject ring = Child(marker.transform, "Ring", Vector3.zero);
+		// the ring grows while gazed at; grown to 0.8 it selects the link
+		ring.transform.localScale = Vector3.one * 0.1f;
+		ring.AddComponent<MeshRenderer>();
 		marker.AddComponent<LinkLogic>();
 	}
 }

@@ -22,7 +22,7 @@ public class TourTests : EngineTest
 		return Marker(view, "Links/" + link).GetComponent<MeshRenderer>().material.GetColor("_Tint");
 	}
 
-	// the example's rings start grown, so a marker in the gaze is clicked at once
+	// a marker held in the gaze grows until it is clicked, so the camera looks away between taps
 	static void LookAway()
 	{
 		Camera.main.transform.rotation = Quaternion.Euler(0f, 60f, 0f);
