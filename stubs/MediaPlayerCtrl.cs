@@ -17,13 +17,11 @@ public class MediaPlayerCtrl : MonoBehaviour
 	public enum MEDIAPLAYER_STATE
 	{
 		NOT_READY,
-		READY,
 		PLAYING,
 		STOPPED,
 		ERROR
 	}
 
-	public delegate void VideoEnd();
 	public delegate void VideoReady();
 	public delegate void VideoFirstFrameReady();
 	public delegate void VideoError(MEDIAPLAYER_ERROR errorCode, MEDIAPLAYER_ERROR errorCodeExtra);
