@@ -7,6 +7,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 public class ContentServer
@@ -35,7 +36,8 @@ public class ContentServer
 			while (true)
 			{
 				TcpClient client = await _listener.AcceptTcpClientAsync();
-				_ = Task.Run(() => Serve(client));
+				// a thread of its own, as pacing sleeps and must not hold the pool the downloads' reads wait on
+				new Thread(() => Serve(client)) { IsBackground = true }.Start();
 			}
 		});
 	}
@@ -67,7 +69,7 @@ public class ContentServer
 					stream.Write(body, sent, Math.Min(chunk, body.Length - sent));
 					if (_bytesPerSecond > 0)
 					{
-						System.Threading.Thread.Sleep(50);
+						Thread.Sleep(50);
 					}
 				}
 			}
