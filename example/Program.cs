@@ -51,7 +51,7 @@ public static class Scenes
 		console.AddComponent<MeshRenderer>().enabled = false;
 	}
 
-	static GameObject Child(Transform parent, string name, Vector3 localPosition)
+	public static GameObject Child(Transform parent, string name, Vector3 localPosition)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent, false);
@@ -59,7 +59,7 @@ public static class Scenes
 		return go;
 	}
 
-	static VRInteractiveItem Button(Transform parent, string name, Vector3 localPosition, float radius)
+	public static VRInteractiveItem Button(Transform parent, string name, Vector3 localPosition, float radius)
 	{
 		GameObject button = Child(parent, name, localPosition);
 		button.AddComponent<SphereCollider>().radius = radius;

@@ -13,14 +13,6 @@ public class EffectsTests : EngineTest
 		return cam;
 	}
 
-	static GameObject Child(GameObject parent, string name, Vector3 position)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent?.transform;
-		go.transform.position = position;
-		return go;
-	}
-
 	static void Near(Vector4 v, params float[] expected)
 	{
 		Near(new[] { v.x, v.y, v.z, v.w }, expected);
@@ -89,8 +81,8 @@ public class EffectsTests : EngineTest
 	public void SplashAnimateSettlesEachChildThenStartsAgainAfterTwoDurations()
 	{
 		GameObject splash = new GameObject("Splash");
-		Material a = Child(splash, "A", Vector3.zero).AddComponent<MeshRenderer>().material;
-		Material b = Child(splash, "B", Vector3.zero).AddComponent<MeshRenderer>().material;
+		Material a = Scenes.Child(splash.transform, "A", Vector3.zero).AddComponent<MeshRenderer>().material;
+		Material b = Scenes.Child(splash.transform, "B", Vector3.zero).AddComponent<MeshRenderer>().material;
 		splash.AddComponent<SplashAnimate>()._duration = 0.3f;
 		Host.RunUntil(() => Time.time > 0.4f);
 		Near(new[] { "_Pos", "_Length", "_Screw", "_Radius", "_Bend", "_Phase" }.Select(b.GetFloat).ToArray(), 0f, 2f, 0.4f, 4f, 3.7f, Mathf.PI * 3 / 8);
@@ -109,9 +101,9 @@ public class EffectsTests : EngineTest
 		LabelFade fade = label.AddComponent<LabelFade>();
 		fade._angleVisible = 10f;
 		fade._angleInvisible = 30f;
-		GameObject dot = Child(label, "Dot", Quaternion.Euler(0f, 20f, 0f) * new Vector3(0f, 0f, 5f));
-		GameObject ahead = Child(null, "Ahead", new Vector3(0f, 0f, 5f));
-		GameObject side = Child(null, "Side", new Vector3(5f, 0f, 0f));
+		GameObject dot = Scenes.Child(label.transform, "Dot", Quaternion.Euler(0f, 20f, 0f) * new Vector3(0f, 0f, 5f));
+		GameObject ahead = Scenes.Child(null, "Ahead", new Vector3(0f, 0f, 5f));
+		GameObject side = Scenes.Child(null, "Side", new Vector3(5f, 0f, 0f));
 		Material arrow = ahead.AddComponent<MeshRenderer>().material, off = side.AddComponent<MeshRenderer>().material;
 		ahead.AddComponent<LookArrowActivator>()._direction = Vector3.right / 100f;
 		side.AddComponent<LookArrowActivator>()._direction = Vector3.up;
@@ -154,7 +146,7 @@ public class EffectsTests : EngineTest
 		GameObject cam = Cam();
 		cam.AddComponent<VREyeRaycaster>();
 		cam.transform.position = new Vector3(0.3f, 0f, 0f);
-		GameObject logo = Child(null, "Logo", new Vector3(0f, 0f, 5f));
+		GameObject logo = Scenes.Child(null, "Logo", new Vector3(0f, 0f, 5f));
 		logo.AddComponent<SphereCollider>();
 		logo.AddComponent<VRInteractiveItem>();
 		Rigidbody body = logo.AddComponent<Rigidbody>();
@@ -171,15 +163,15 @@ public class EffectsTests : EngineTest
 	[Fact]
 	public void LinksFindTheirViewsAndDrawLinesToThemButView0()
 	{
-		Child(null, "View0", Vector3.zero);
-		GameObject view1 = Child(null, "View1", Vector3.forward);
-		Child(null, "View2", Vector3.up);
-		GameObject links = Child(view1, "Links", Vector3.zero);
-		Child(links, "Link0", Vector3.zero);
-		Link link = Child(links, "Link2", Vector3.zero).AddComponent<Link>();
+		Scenes.Child(null, "View0", Vector3.zero);
+		GameObject view1 = Scenes.Child(null, "View1", Vector3.forward);
+		Scenes.Child(null, "View2", Vector3.up);
+		GameObject links = Scenes.Child(view1.transform, "Links", Vector3.zero);
+		Scenes.Child(links.transform, "Link0", Vector3.zero);
+		Link link = Scenes.Child(links.transform, "Link2", Vector3.zero).AddComponent<Link>();
 		Assert.Equal(Vector3.up, link._targetPos);
-		Child(links, "Link9", Vector3.zero).SetActive(false);
-		Child(null, "View9", Vector3.right);
+		Scenes.Child(links.transform, "Link9", Vector3.zero).SetActive(false);
+		Scenes.Child(null, "View9", Vector3.right);
 		links.AddComponent<DrawLinks>().SendMessage("OnDrawGizmosSelected");
 		Assert.Equal(new[] { (Vector3.forward, Vector3.up, Color.yellow), (Vector3.forward, Vector3.right, Color.gray) }, Gizmos.lines);
 		new GameObject("Link5").AddComponent<Link>();
@@ -189,7 +181,7 @@ public class EffectsTests : EngineTest
 	[Fact]
 	public void SaveTransformWritesTheLocalTransformUnderTemp()
 	{
-		GameObject arm = Child(Child(null, "Root", Vector3.one), "Arm", new Vector3(2f, 1f, 1.5f));
+		GameObject arm = Scenes.Child(Scenes.Child(null, "Root", Vector3.one).transform, "Arm", new Vector3(1f, 0f, 0.5f));
 		arm.transform.localRotation = Quaternion.Euler(10f, 20f, 30f);
 		arm.transform.localScale = new Vector3(2f, 3f, 4f);
 		TransformSaver.SaveTransform(arm);

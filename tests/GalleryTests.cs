@@ -35,21 +35,6 @@ public class GalleryTests : EngineTest
 		return "<gallery><position>" + position + "</position><description>one\\ntwo</description><cover><image>c.jpg</image></cover><sphere><image>s.jpg</image></sphere></gallery>";
 	}
 
-	static GameObject Child(GameObject parent, string name, Vector3 position = default)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent?.transform, false);
-		go.transform.localPosition = position;
-		return go;
-	}
-
-	static GameObject Button(GameObject parent, string name, Vector3 position = default)
-	{
-		GameObject go = Child(parent, name, position);
-		go.AddComponent<SphereCollider>().radius = 0.4f;
-		return go.AddComponent<VRInteractiveItem>().gameObject;
-	}
-
 	// the gallery, run until unused cards are hidden
 	void LoadGallery(string cards)
 	{
@@ -62,16 +47,16 @@ public class GalleryTests : EngineTest
 			_menu = new GameObject("Menu");
 			_sphere = new GameObject("PhotoSphere");
 			_sphere.AddComponent<MeshRenderer>();
-			Button(_sphere, "Exit", new Vector3(0f, 0f, -5f)).AddComponent<ExitSphere>();
+			Scenes.Button(_sphere.transform, "Exit", new Vector3(0f, 0f, -5f), 0.4f).gameObject.AddComponent<ExitSphere>();
 			_sphere.SetActive(false);
 			new GameObject("Setup").AddComponent<UserMenuSetup>();
 			for (int i = 0; i < 8; i++)
 			{
-				GameObject card = Child(_menu, "Postcard_0" + i, new Vector3(i - 3.5f, 0f, 10f));
+				GameObject card = Scenes.Child(_menu.transform, "Postcard_0" + i, new Vector3(i - 3.5f, 0f, 10f));
 				card.AddComponent<MeshRenderer>();
-				GameObject pane = Child(card, "InfoPane");
+				GameObject pane = Scenes.Child(card.transform, "InfoPane", Vector3.zero);
 				pane.AddComponent<TextMesh>();
-				ShowGalleryAction show = Button(pane, "Show").AddComponent<ShowGalleryAction>();
+				ShowGalleryAction show = Scenes.Button(pane.transform, "Show", Vector3.zero, 0.4f).gameObject.AddComponent<ShowGalleryAction>();
 				show.Show = _sphere;
 				show.Hide = _menu;
 				show.gameObject.SetActive(false);
