@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,9 @@ public abstract class EngineTest : IDisposable
 	{
 		ContentServer server = new ContentServer(ServerFolder, 0, 1000000);
 		server.Start();
+		// each test runs the engine's frame loop on a pool thread and holds it; enough threads from the start
+		// that the downloads' reads are not left waiting for the pool to grow (a file then arrives in one burst)
+		ThreadPool.SetMinThreads(16, 16);
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
 		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + server.Port);
 		return server;
