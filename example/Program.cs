@@ -102,9 +102,7 @@ public static class Scenes
 			downloader.DownloadMissingFiles();
 			paneController.SetMode(PaneController.Mode.Downloading);
 		};
-		BackAction back = Button(download.transform, "BackButton", new Vector3(0.6f, -1f, 0f), 0.3f).gameObject.AddComponent<BackAction>();
-		back._paneController = paneController;
-		back._pane = PaneController.Mode.None;
+		Back(download, paneController);
 
 		GameObject downloading = Pane(panes.transform, "Downloading", paneController._fadeController);
 		paneController._DownloadingPane = downloading;
@@ -119,6 +117,7 @@ public static class Scenes
 			downloader.CancelDownload();
 			paneController.SetMode(PaneController.Mode.Download);
 		};
+		Back(downloading, paneController);
 
 		GameObject play = Pane(panes.transform, "Play", paneController._fadeController);
 		paneController._PlayPane = play;
@@ -131,6 +130,15 @@ public static class Scenes
 		EnableDeleteButton deleteShown = play.AddComponent<EnableDeleteButton>();
 		deleteShown._downloader = downloader;
 		deleteShown._button = delete.gameObject;
+		Back(play, paneController);
+	}
+
+	/// <summary>A pane's back button: a gaze click or releasing Escape closes the pane.</summary>
+	static void Back(GameObject pane, PaneController paneController)
+	{
+		BackAction back = Button(pane.transform, "BackButton", new Vector3(0f, -1.7f, 0f), 0.3f).gameObject.AddComponent<BackAction>();
+		back._paneController = paneController;
+		back._pane = PaneController.Mode.None;
 	}
 
 	/// <summary>A world's tour: two views a few units apart, each with its video sphere and a link to the other.</summary>

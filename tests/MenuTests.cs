@@ -133,5 +133,8 @@ public class MenuTests : EngineTest
 		_downloader.InitState();
 		Assert.True(Host.RunUntil(() => _downloader.IsAllFilesReady()));
 		Tap("MainButton", PaneController.Mode.Play);
+		Host.ReleaseKey(KeyCode.Escape);
+		Assert.True(Host.RunUntil(() => _panes.GetMode() == PaneController.Mode.None && _other.activeSelf));
+		Assert.False(Logged("quit confirmation"));
 	}
 }
