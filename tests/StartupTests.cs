@@ -99,10 +99,15 @@ public class StartupTests : EngineTest
 	// the Console of the MainMenu that the tester loads
 	GameObject TestVideos(string bad)
 	{
-		Application.streamingAssetsPath = _dataPath;
-		foreach (string clip in new[] { "uhd-h264.mp4", "2k-h265.mp4", "4k-h265.mp4" })
+		if (bad != null)
 		{
-			File.WriteAllText(Path.Combine(_dataPath, clip), clip == bad ? "not a video" : "\0\0\0 ftypmp42");
+			// the shipped clips, one of them replaced by a file that is no video
+			foreach (string clip in Directory.GetFiles(_assets))
+			{
+				File.Copy(clip, Path.Combine(_dataPath, Path.GetFileName(clip)));
+			}
+			File.WriteAllText(Path.Combine(_dataPath, bad), "not a video");
+			Application.streamingAssetsPath = _dataPath;
 		}
 		Scene(() => new GameObject("Tester").AddComponent<VideoTester>()._displayObject = new GameObject("Display"));
 		Assert.True(Host.RunUntil(() => GameObject.Find("Tester") == null));
