@@ -312,9 +312,9 @@ public class Downloader : MonoBehaviour {
 			// do a proper test with a get IP address request
 			WWW wwwIPtest = new WWW("http://api.ipify.org");
 			float timeIPtest = Time.realtimeSinceStartup;
-			while ( timeIPtest + 5 > Time.realtimeSinceStartup)
+			while ( wwwIPtest.isDone == false && timeIPtest + 5 > Time.realtimeSinceStartup)
 			{
-				yield return wwwIPtest;
+				yield return null;
 			}
 			string dbg = "IP: ";
 			if ( wwwIPtest.isDone)
@@ -420,8 +420,14 @@ public class Downloader : MonoBehaviour {
 
 		float lastOperation = Time.realtimeSinceStartup;
 
-		foreach (KeyValuePair<string, Item> entry in _files)
+		// a copy, as a delete can clear _files while this loop yields
+		foreach (KeyValuePair<string, Item> entry in new List<KeyValuePair<string, Item>>(_files))
 		{
+			if ( _files.ContainsKey( entry.Key ) == false )
+			{
+				continue;
+			}
+
 			string destfile = GetLocalPath( entry.Value.filename);
 
 			switch ( entry.Value.state )
@@ -572,8 +578,14 @@ public class Downloader : MonoBehaviour {
 			float maxProgress = 0;
 			long minFilesize = long.MaxValue;
 
-			foreach (KeyValuePair<string, Item> entry in _files)
+			// a copy, as a delete can clear _files while this loop yields
+			foreach (KeyValuePair<string, Item> entry in new List<KeyValuePair<string, Item>>(_files))
 			{
+				if ( _files.ContainsKey( entry.Key ) == false )
+				{
+					continue;
+				}
+
 				switch ( entry.Value.state )
 				{
 				case Item.State.complete:
@@ -632,7 +644,7 @@ public class Downloader : MonoBehaviour {
 
 			if ( Time.time > lastFailCheck + 5 )
 			{
-				if ( string.IsNullOrEmpty( dlKey ) == false )
+				if ( _files.ContainsKey( dlKey ) )
 				{
 					DownloadManager.DOWNLOAD_STATUS status = _manager.GetStatus( dlKey );
 
@@ -673,7 +685,7 @@ public class Downloader : MonoBehaviour {
 		}
 
 		// regardless of execution, shut down any downloads, probably waiting for wifi
-		foreach (KeyValuePair<string, Item> entry in _files)
+		foreach (KeyValuePair<string, Item> entry in new List<KeyValuePair<string, Item>>(_files))
 		{
 			if ( entry.Value.state != Item.State.complete )
 			{

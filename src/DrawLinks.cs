@@ -10,7 +10,7 @@ public class DrawLinks : MonoBehaviour {
             Gizmos.color = child.gameObject.activeSelf ? Color.yellow : Color.gray;
 
             var viewChild = GameObject.Find(child.name.Replace("Link", "View"));
-            if (viewChild.name != "View0") Gizmos.DrawLine(transform.parent.position, viewChild.transform.position);
+            if (viewChild != null && viewChild.name != "View0") Gizmos.DrawLine(transform.parent.position, viewChild.transform.position);
 
         }
     }

@@ -56,6 +56,10 @@ public class Navigation : MonoBehaviour
 		// reparent back to main view node
 		_cameraRig.localPosition = Vector3.zero;
 
+		// stash a copy of skybox and reflection probe for switching later, before a photo-sphere start view clears them
+		_skyboxMat = RenderSettings.skybox;
+		_refProbeCM = RenderSettings.customReflection;
+
 		// if is360PhotoSphere
 		GameObject photoSphereGO = _startViewGO.transform.Find("PhotoSphere").gameObject;
 		// Photo-sphere views use flat white ambient and no skybox so the sphere is lit evenly.
@@ -74,10 +78,6 @@ public class Navigation : MonoBehaviour
 	
 	void Start()
 	{
-		// stash a copy of skybox and reflection probe for switching later
-		_skyboxMat = RenderSettings.skybox;
-		_refProbeCM = RenderSettings.customReflection;
-
 		// start video play for the start view
 		StartCoroutine(PlayStartingVideo());
 	}
@@ -296,8 +296,7 @@ public class Navigation : MonoBehaviour
 
 	IEnumerator Transition(GameObject link, float time)
 	{
-		// Every early exit below leaves _coroutineRunning true, which blocks all further
-		// navigation.
+		// Every early exit below clears _coroutineRunning again, so navigation goes on.
 		_coroutineRunning = true;
 		_videoError = "";
 
@@ -307,12 +306,14 @@ public class Navigation : MonoBehaviour
 		if (link == null)
 		{
 			SetConsole("Error: link==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 		// link.transform
 		if (link.transform.GetChild(0) == null)
 		{
 			SetConsole("Error: GetChild(0)==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 
@@ -320,6 +321,7 @@ public class Navigation : MonoBehaviour
 		if (Camera.main.transform.GetComponent<ZoomBlur>() == null)
 		{
 			SetConsole("Error: GetComponent<ZoomBlur>()" );
+			_coroutineRunning = false;
 			yield break;
 		}
 		Camera.main.transform.GetComponent<ZoomBlur>().zoomWorldPoint = Camera.main.transform.position + zoomPoint;
@@ -330,6 +332,7 @@ public class Navigation : MonoBehaviour
 		if (startView == null)
 		{
 			SetConsole("Error: startView==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 
@@ -339,6 +342,7 @@ public class Navigation : MonoBehaviour
 		if (_videoPlayer == null)
 		{
 			SetConsole("Error: _videoPlayer==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 
@@ -355,6 +359,7 @@ public class Navigation : MonoBehaviour
 		if (!_views.ContainsKey(link.name.Replace("Link", "View")))
 		{
 			SetConsole("Error: _links doesnt contain view for link: " + link.name);
+			_coroutineRunning = false;
 			yield break;
 		}
 		GameObject endView = _views[link.name.Replace("Link", "View")];
@@ -363,6 +368,7 @@ public class Navigation : MonoBehaviour
 		if (_cameraRig.parent == null)
 		{
 			SetConsole("Error: _cameraRig.parent==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 		// The rig is moved before the old view is disabled, since disabling it would also disable
@@ -375,11 +381,13 @@ public class Navigation : MonoBehaviour
         if (link.transform.parent == null)
 		{
 			SetConsole("Error: link.transform.parent==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 		if (link.transform.parent.parent == null)
 		{
 			SetConsole("Error: link.transform.parent.parent==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 		startView.SetActive(false);
@@ -395,6 +403,7 @@ public class Navigation : MonoBehaviour
 		if (endPhotoSphere == null)
 		{
 			SetConsole("Error: endPhotoSphere==null");
+			_coroutineRunning = false;
 			yield break;
 		}
 		

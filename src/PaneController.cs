@@ -17,6 +17,7 @@ public class PaneController : MonoBehaviour
     public CircleButton         _MainButton;
 
 	private Mode				_mode;
+	private Mode				_targetMode;			// the mode asked for last; _mode follows it after the fade-out
 	private Coroutine			_coroutine;
 	public FadeController		_fadeController;
 	public ModeChangedDelegate	OnModeChanged;
@@ -28,7 +29,8 @@ public class PaneController : MonoBehaviour
 
 	public void SetMode(Mode newMode)
 	{
-		if (newMode == _mode) { return; }
+		if (newMode == _targetMode) { return; }
+		_targetMode = newMode;
 
 		// A newer mode change cancels any fade still running, and the fade resumes from its
 		// current value.

@@ -22,9 +22,15 @@ public class SelectAction : MonoBehaviour
 		{
 			_paneController.SetMode(PaneController.Mode.Play);
 		}
+		else if (_downloader.IsDownloading() && _paneController.GetMode() == PaneController.Mode.Downloading)
+		{
+			// the 'cancel' on the Downloading pane stops the download and goes back to the main pane
+			_downloader.CancelDownload();
+			_paneController.SetMode(PaneController.Mode.None);
+		}
 		else if (_downloader.IsDownloading())
 		{
-			// back to main pane first, then push cancel button which will select Download mode
+			// from the main pane, a running download shows its Downloading pane again
 			_downloader.DownloadMissingFiles();
 			_paneController.SetMode(PaneController.Mode.Downloading);
 		}

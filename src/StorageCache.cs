@@ -52,6 +52,7 @@ public class StorageCache
 		WWW www = new WWW(loadFile);
 		yield return www;
 		www.LoadImageIntoTexture(texture);
+		www.Dispose();
 	}
 
 	/// <summary>

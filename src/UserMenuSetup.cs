@@ -138,7 +138,7 @@ public class UserMenuSetup : MonoBehaviour {
 			}
 
 			// If we have all info for the card, start setting it up by updating the existing cards element with disc xml + image data
-			if (cardId >= 0 && !string.IsNullOrEmpty(cardDesc) && !string.IsNullOrEmpty(cardCover) && !string.IsNullOrEmpty(cardSphereImage)) {
+			if (cardId >= 0 && cardId < isCardUsed.Length && !string.IsNullOrEmpty(cardDesc) && !string.IsNullOrEmpty(cardCover) && !string.IsNullOrEmpty(cardSphereImage)) {
 				// D2 pads the number, so position 3 gives "Postcard_03".
 				string postcardName = "Postcard_" + cardId.ToString ("D2");
 

@@ -91,7 +91,7 @@ public class GalleryTests : EngineTest
 	[Fact]
 	public void CardsWithoutEntriesHideAndBadPositionsAreSkipped()
 	{
-		LoadGallery(Card("x") + Card("5"));
+		LoadGallery(Card("x") + Card("8") + Card("5"));
 		Assert.True(Logged("id integer: x"));
 		for (int i = 0; i < 8; i++)
 		{

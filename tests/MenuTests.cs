@@ -77,11 +77,6 @@ public class MenuTests : EngineTest
 		Assert.Equal(1f, slider.GetFloat("_WorkingFade"));
 		Assert.True(slider.GetFloat("_SliderValue") > 0f);
 
-		// the main button while downloading keeps the Downloading pane and the one download loop
-		GazeAndTap(Find("MainButton"));
-		Assert.True(Logged("DownloadAndWaitCoroutine already running, bailing"));
-		Assert.Equal(PaneController.Mode.Downloading, _panes.GetMode());
-
 		Assert.True(Host.RunUntil(() => !_downloader.IsDownloading()));
 		Host.Frame();
 		Assert.Equal(0f, slider.GetFloat("_WorkingFade"));
@@ -118,9 +113,9 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void SelectPicksThePaneFromTheDownloaderState()
 	{
-		ServeWorld("harbour", ("a.mp4", 10), ("b.mp4", 10));
+		ServeWorld("harbour", ("a.mp4", 6000000), ("b.mp4", 6000000));
 		Directory.CreateDirectory(Path.Combine(_dataPath, "harbour"));
-		File.WriteAllBytes(Path.Combine(_dataPath, "harbour", "a.mp4"), new byte[10]);
+		File.WriteAllBytes(Path.Combine(_dataPath, "harbour", "a.mp4"), new byte[6000000]);
 		LoadMenu();
 		// one file of two on disk: not ready, not downloading
 		Assert.Equal(0.5f, _downloader.GetProgress());
@@ -128,6 +123,19 @@ public class MenuTests : EngineTest
 		GazeAndTap(Find("Panes/Download/BackButton"));
 		Assert.True(Host.RunUntil(() => _panes.GetMode() == PaneController.Mode.None && _other.activeSelf));
 		Host.RunFor(1f);
+
+		// a running download: from the main pane the card shows it again, on its Downloading pane the tap cancels it
+		Tap("MainButton", PaneController.Mode.Download);
+		Tap("Panes/Download/DownloadButton", PaneController.Mode.Downloading);
+		Host.ReleaseKey(KeyCode.Escape);
+		Assert.True(Host.RunUntil(() => _panes.GetMode() == PaneController.Mode.None && _other.activeSelf));
+		Host.RunFor(1f);
+		Assert.True(_downloader.IsDownloading());
+		Tap("MainButton", PaneController.Mode.Downloading);
+		Assert.True(Logged("DownloadAndWaitCoroutine already running, bailing"));
+		GazeAndTap(Find("MainButton"));
+		Assert.True(Host.RunUntil(() => _panes.GetMode() == PaneController.Mode.None && Logged("DownloadAndWait done")));
+		Assert.False(File.Exists(Path.Combine(_dataPath, "harbour", "b.mp4")));
 
 		File.WriteAllBytes(Path.Combine(_dataPath, "harbour", "b.mp4"), new byte[10]);
 		_downloader.InitState();

@@ -118,6 +118,15 @@ public class TourTests : EngineTest
 		Assert.StartsWith("File not found\n", console.GetComponent<TextMesh>().text);
 		Assert.True(console.GetComponent<MeshRenderer>().enabled);
 
+		// a link that names no view shows its error, and the tour still takes Back
+		GameObject marker = Marker(GameObject.Find("View0"), "Links/Link1");
+		marker.transform.parent.name = "Link9";
+		GazeAndTap(marker);
+		LookAway();
+		Assert.True(Host.RunUntil(() => console.GetComponent<TextMesh>().text.EndsWith("view for link: Link9"), 3f));
+		Host.ReleaseKey(KeyCode.Escape);
+		Assert.True(Host.RunUntil(() => GameObject.Find("Menu") != null, 3f));
+
 		// odd length past one 4096-byte chunk: the last chunk must not read the stale byte 3
 		byte[] bad = new byte[4099];
 		int high = 0, low = 0;
