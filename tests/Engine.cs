@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,8 @@ public abstract class EngineTest : IDisposable
 	protected EngineTest()
 	{
 		Host.Reset();
+		// each test is a new start of the app: a report that an earlier test sent is not sent once already
+		typeof(ExceptionSender).GetField("sSentMessagesHashes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Scenes.Register();
 		if (Directory.Exists(ServerFolder))
 		{
