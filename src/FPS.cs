@@ -19,9 +19,9 @@ public class FPS : MonoBehaviour {
 
     void Update()
     {
-        int comForward = Screen.currentResolution.height;
-        int comRight = Screen.currentResolution.width;
-        Vector3 position = Input.mousePosition - new Vector3(comRight / 2, comForward / 2, 0); // our center
+        int screenHeight = Screen.currentResolution.height;
+        int screenWidth = Screen.currentResolution.width;
+        Vector3 position = Input.mousePosition - new Vector3(screenWidth / 2, screenHeight / 2, 0); // our center
 
         if (Input.GetMouseButtonUp(0))
         {

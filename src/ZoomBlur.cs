@@ -55,15 +55,15 @@ public class ZoomBlur : MonoBehaviour {
 		nearPos = Mathf.Min(1, nearPos);
 		var w = Mathf.Clamp01(position.z >= 0 ? position.x : (1 - position.x));
 		var h = Mathf.Clamp01(position.z >= 0 ? position.y : (1 - position.y));
-		// Scales by n and centres the window on the zoom point. With n = 0.5 and w = 0.5, the
-		// range 0–1 maps to 0.25–0.75.
+		// Scales by nearPos and centres the window on the zoom point. With nearPos = 0.5 and
+		// w = 0.5, the range 0–1 maps to 0.25–0.75.
 		_madd = new Vector4(nearPos, nearPos, w - nearPos / 2, h - nearPos / 2);
-		// Both start as identity (1,1,0,0) at intensity 0. Lerp clamps, so speed2 reaches _madd at
+		// Both start as identity (1,1,0,0) at intensity 0. Lerp clamps, so multiplyAdd2 reaches _madd at
 		// intensity ≈ 0.94.
-		Vector4 speed1 = Vector4.Lerp (new Vector4(1, 1, 0, 0), _madd, intensity * intensity);
-		Vector4 speed2 = Vector4.Lerp (new Vector4(1, 1, 0, 0), _madd, intensity * intensity * intensity * 1.2f);
-		material.SetVector ("multiplyAdd", speed1);
-		material.SetVector ("multiplyAdd2", speed2);
+		Vector4 multiplyAdd = Vector4.Lerp (new Vector4(1, 1, 0, 0), _madd, intensity * intensity);
+		Vector4 multiplyAdd2 = Vector4.Lerp (new Vector4(1, 1, 0, 0), _madd, intensity * intensity * intensity * 1.2f);
+		material.SetVector ("multiplyAdd", multiplyAdd);
+		material.SetVector ("multiplyAdd2", multiplyAdd2);
 		Graphics.Blit(source, temporaryTexture, material);
 		Graphics.Blit(temporaryTexture, destination);
 		RenderTexture.ReleaseTemporary(temporaryTexture);
