@@ -663,7 +663,7 @@ public class Downloader : MonoBehaviour {
 			SetError( string.Empty);
 
 			// progress meter update
-			long inprogressBytes = (long)(maxProgress * (float)minFilesize);
+			long inprogressBytes = (long)(maxProgress * minFilesize);
 
 			// minimize gauge backtracking
 			_inprogressBytes = (inprogressBytes < _inprogressBytes) ? _inprogressBytes : inprogressBytes;

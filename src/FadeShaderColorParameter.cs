@@ -27,9 +27,8 @@ public class FadeShaderColorParameter : MonoBehaviour
 
 			if ( c.a != _fadeController.value )
 			{
-				Color c2 = c;
-				c2.a = _fadeController.value;
-				_meshRenderer.material.SetColor( _parameterName, c2 );
+				c.a = _fadeController.value;
+				_meshRenderer.material.SetColor( _parameterName, c );
 			}
 		}
 	}

@@ -84,11 +84,10 @@ public class Navigation : MonoBehaviour
 
 	void VideoError(MediaPlayerCtrl.MEDIAPLAYER_ERROR err, MediaPlayerCtrl.MEDIAPLAYER_ERROR extra)
 	{
-		// An extra code of int.MinValue is reported by name instead of as a raw enum number.
-		string code2 = extra == (MediaPlayerCtrl.MEDIAPLAYER_ERROR)int.MinValue ? "MEDIA_ERROR_SYSTEM" : extra.ToString();
-		Debug.LogError("-=- OnVideoError: " + err + " " + code2);
+		string extraString = extra == MediaPlayerCtrl.MEDIAPLAYER_ERROR.MEDIA_ERROR_SYSTEM ? "MEDIA_ERROR_SYSTEM" : extra.ToString();
+		Debug.LogError("-=- OnVideoError: " + err + " " + extraString);
 		// A non-empty _videoError ends the wait loop early and is shown on the console.
-		_videoError = "" + err + " " + code2;
+		_videoError = err + " " + extraString;
 	}
 	void VideoReady()
 	{
@@ -212,7 +211,7 @@ public class Navigation : MonoBehaviour
 		fs.Close();
 		fs.Dispose();
 
-		ushort crc = (ushort)crcH;
+		ushort crc = crcH;
 		crc <<= 8;
 		crc |= crcL;
 

@@ -38,9 +38,7 @@ public class StorageCache
 
 	public bool isImageInLocalCache(string filename)
 	{
-		string imageLocation = Path.Combine(cacheFolder, filename);
-		bool exists = File.Exists(imageLocation);
-		return exists;
+		return File.Exists(Path.Combine(cacheFolder, filename));
 	}
 
 	/// <summary>

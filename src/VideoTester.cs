@@ -25,7 +25,7 @@ public class VideoTester : MonoBehaviour
         _outputString = string.Empty;
         // Keeps this object alive across the scene load, so the reporting after LoadScene still
         // runs.
-        DontDestroyOnLoad ((transform.gameObject));
+        DontDestroyOnLoad (transform.gameObject);
         // Each clip is tested only after the previous one has finished.
         yield return PlayVideo ("uhd-h264.mp4");
         yield return PlayVideo ("2k-h265.mp4");
@@ -42,7 +42,7 @@ public class VideoTester : MonoBehaviour
         if (consoleGO != null && _outputString != string.Empty) {
             consoleGO.GetComponent<TextMesh> ().text = _outputString;
             consoleGO.GetComponent<MeshRenderer>().enabled = true;
-            ExceptionSender esender = (gameObject.GetComponent<ExceptionSender>());
+            ExceptionSender esender = gameObject.GetComponent<ExceptionSender>();
             if (esender == null) {
                 esender = gameObject.AddComponent<ExceptionSender>();
             }
@@ -60,7 +60,7 @@ public class VideoTester : MonoBehaviour
     void VideoError (MediaPlayerCtrl.MEDIAPLAYER_ERROR err, MediaPlayerCtrl.MEDIAPLAYER_ERROR extra)
     {
         var extraString = extra == MediaPlayerCtrl.MEDIAPLAYER_ERROR.MEDIA_ERROR_SYSTEM ? "MEDIA_ERROR_SYSTEM" : extra.ToString ();
-        _errorString = string.Empty + err.ToString () + " " + extraString;
+        _errorString = err + " " + extraString;
         _errorSet = true;
     }
 
