@@ -16,14 +16,6 @@ public class DownloadTests : EngineTest
 		GameObject.Find("Postcard_" + world).transform.Find("Panes/" + button).GetComponent<VRInteractiveItem>().Click();
 	}
 
-	static int Count(string text)
-	{
-		lock (Host.Log)
-		{
-			return Host.Log.FindAll(line => line.Contains(text)).Count;
-		}
-	}
-
 	string Local(string file)
 	{
 		return Path.Combine(_dataPath, "harbour", file);

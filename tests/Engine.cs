@@ -77,6 +77,14 @@ public abstract class EngineTest : IDisposable
 		}
 	}
 
+	protected static int Count(string text)
+	{
+		lock (Host.Log)
+		{
+			return Host.Log.FindAll(line => line.Contains(text)).Count;
+		}
+	}
+
 	/// <summary>Turns the camera to the object and taps, as the user does.</summary>
 	protected static void GazeAndTap(GameObject target)
 	{

@@ -17,7 +17,7 @@ public class MenuTests : EngineTest
 		_other = GameObject.Find("Postcard_palace");
 		_downloader = _card.GetComponent<Downloader>();
 		_panes = _card.GetComponentInChildren<PaneController>();
-		Assert.True(Host.RunUntil(() => Host.Log.FindAll(line => line.StartsWith("Prepare state done")).Count == 2));
+		Assert.True(Host.RunUntil(() => Count("Prepare state done") == 2));
 		Host.Frame();
 	}
 
